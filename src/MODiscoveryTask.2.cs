@@ -1,7 +1,5 @@
 using Windows.ApplicationModel.Background;
-using WinStore.ERSManager;
 using WinStore.MODiscovery;
-using WinStore.ERSEngine;
 
 namespace WinStoreTasks
 {

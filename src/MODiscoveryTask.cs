@@ -1,7 +1,6 @@
 using System;
 using Windows.ApplicationModel.AppService;
 using Windows.ApplicationModel.Background;
-using Windows.System.Threading;
 using WinStore.Core.Configuration;
 using WinStore.Instrumentation;
 using WinStore.MODiscovery;

@@ -1,8 +1,6 @@
 using Windows.ApplicationModel.Background;
 
-using WinStore.ERSEngine;
-using WinStore.ERSManager;
-using WinStore.MODiscovery;
+using WinStore.OemDiscovery;
 
 namespace WinStoreTasks
 {
@@ -13,7 +11,7 @@ namespace WinStoreTasks
         /// </summary>
         public void Run(IBackgroundTaskInstance taskInstance)
         {
-            OEMDiscoveryController oemDiscoveryController = new OEMDiscoveryController();
+            OemDiscoveryController oemDiscoveryController = new OemDiscoveryController();
             oemDiscoveryController.StartDiscovery();
         }
     }

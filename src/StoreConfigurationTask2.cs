@@ -1,7 +1,6 @@
 using System;
 using Windows.ApplicationModel.AppService;
 using Windows.ApplicationModel.Background;
-using Windows.System.Threading;
 using WinStore.Core.Configuration;
 using WinStore.Instrumentation;
 using WinStore.MODiscovery;
@@ -36,11 +35,15 @@ namespace WinStoreTasks
             var details = taskInstance.TriggerDetails as AppServiceTriggerDetails;
 
             // Only connections for this service name get a request handler; any other trigger
-            // leaves the deferral open.
+            // completes the deferral at once, so the task ends.
             if (details != null && details.Name == "microsoft-storeconfig")
             {
                 _appServiceConnection = details.AppServiceConnection;
                 _appServiceConnection.RequestReceived += OnRequestReceived;
+            }
+            else
+            {
+                _serviceDeferral.Complete();
             }
         }
 
