@@ -17,12 +17,12 @@ foreach (string arg in args)
         Environment.SetEnvironmentVariable(variable[0], variable[1]);
         continue;
     }
-    var connection = new AppServiceConnection();
     var task = (IBackgroundTask)Activator.CreateInstance(tasks.GetType(parts[0], true));
-    Task done = new BackgroundTaskInstance(parts.Length == 2 ? new AppServiceTriggerDetails("microsoft-storeconfig", connection) : null).RunAsync(task);
-    if (parts.Length == 2)
+    AppServiceTriggerDetails service = parts.Length == 2 ? new AppServiceTriggerDetails("microsoft-storeconfig", new AppServiceConnection()) : null;
+    Task done = new BackgroundTaskInstance(service).RunAsync(task);
+    if (service != null)
     {
-        AppServiceResponse response = await connection.SendMessageAsync(new ValueSet { { "Command", parts[1] } });
+        AppServiceResponse response = await service.AppServiceConnection.SendMessageAsync(new ValueSet { { "Command", parts[1] } });
         Console.WriteLine($"{parts[1]}: {string.Join(", ", response.Message ?? new ValueSet())}");
     }
     await done;
