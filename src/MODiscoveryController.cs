@@ -15,11 +15,6 @@ namespace WinStore.MODiscovery
     {
         public static Task EnsureFreshnessAsync(bool forceRefresh)
         {
-            if (!forceRefresh && StoreConfiguration.Moid != null)
-            {
-                return Task.CompletedTask;
-            }
-
             string providerId = null;
             IReadOnlyList<string> accountIds = MobileBroadbandAccount.AvailableNetworkAccountIds;
             if (accountIds.Count > 0)

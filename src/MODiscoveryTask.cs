@@ -31,7 +31,14 @@ namespace WinStoreTasks
             Log.LogInformation("MODiscoveryTask fired, Suspend Count={0}", taskInstance.SuspendedCount);
 
             // Ensure the discovery data is fresh.
-            await MODiscoveryController.EnsureFreshnessAsync(true);
+            try
+            {
+                await MODiscoveryController.EnsureFreshnessAsync(true);
+            }
+            catch (Exception ex)
+            {
+                Log.LogExceptionCatch(ex, "MODiscoveryTask failed.");
+            }
 
             // On the first run the task is registered again; every run is counted.
             long runCount = 0;

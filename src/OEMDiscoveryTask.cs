@@ -30,7 +30,14 @@ namespace WinStoreTasks
 
             Log.LogVerbose("OEMDiscoveryTask fired, Suspend Count={0}", taskInstance.SuspendedCount);
 
-            await OemDiscoveryController.EnsureFreshnessAsync();
+            try
+            {
+                await OemDiscoveryController.EnsureFreshnessAsync();
+            }
+            catch (Exception ex)
+            {
+                Log.LogExceptionCatch(ex, "OEMDiscoveryTask failed.");
+            }
 
             // On the first run the task is registered again; every run is counted.
 

@@ -30,6 +30,7 @@ namespace WinStoreTasks
             {
                 Log.LogExceptionCatch(ex, "LiveTile: Failed to run TileUpdateTask. ");
                 deferral.Complete();
+                return;
             }
 
             Log.LogVerbose("LiveTile: TileUpdateTask completed");

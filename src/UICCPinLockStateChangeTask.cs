@@ -1,3 +1,4 @@
+using System;
 using Windows.ApplicationModel.Background;
 using WinStore.Instrumentation;
 using WinStore.MODiscovery;
@@ -16,7 +17,14 @@ namespace WinStoreTasks
             taskInstance.Canceled += this.OnCanceled;
 
             Log.LogVerbose("UICCPinLockStateChangeTask fired, Suspend Count={0}", taskInstance.SuspendedCount);
-            await MODiscoveryController.EnsureFreshnessAsync(true);
+            try
+            {
+                await MODiscoveryController.EnsureFreshnessAsync(true);
+            }
+            catch (Exception ex)
+            {
+                Log.LogExceptionCatch(ex, "UICCPinLockStateChangeTask failed.");
+            }
             deferral.Complete();
         }
 
