@@ -26,7 +26,7 @@ namespace WinStoreTasks
             var deferral = taskInstance.GetDeferral();
 
             // To handle Windows 8 apps being canceled.
-            taskInstance.Canceled += new BackgroundTaskCanceledEventHandler(this.OnCanceled);
+            taskInstance.Canceled += this.OnCanceled;
 
             Log.LogInformation("MODiscoveryTask fired, Suspend Count={0}", taskInstance.SuspendedCount);
 

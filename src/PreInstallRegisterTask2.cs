@@ -17,7 +17,7 @@ namespace WinStoreTasks
             var deferral = taskInstance.GetDeferral();
 
             // To handle Windows 8 apps being canceled.
-            taskInstance.Canceled += new BackgroundTaskCanceledEventHandler(this.OnCanceled);
+            taskInstance.Canceled += this.OnCanceled;
 
             Log.LogVerbose("PreInstallRegisterTask fired, Suspend Count={0}", taskInstance.SuspendedCount);
             await TaskRegistrar.RegisterFirstRunTasks();

@@ -24,7 +24,7 @@ namespace WinStoreTasks
         public void Run(IBackgroundTaskInstance taskInstance)
         {
             // To handle Windows 8 apps being canceled.
-            taskInstance.Canceled += new BackgroundTaskCanceledEventHandler(this.OnCanceled);
+            taskInstance.Canceled += this.OnCanceled;
 
             // This deferral keeps the service alive after Run returns so requests can still
             // arrive; it is completed after the first response.
