@@ -31,8 +31,7 @@ namespace WinStoreTasks
         public static string GetStringValue(string key)
         {
             // A missing key or a non-string value gives null.
-            string value = GetContainer().Values[key] as string;
-            return value;
+            return GetContainer().Values[key] as string;
         }
 
         public static void SetStringValue(string key, string value)
