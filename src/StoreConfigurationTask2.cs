@@ -106,7 +106,7 @@ namespace WinStoreTasks
             await args.Request.SendResponseAsync(returnData);
 
             // complete the deferral so that platform knows that we're done responding to the app service call.
-            // note: for error handling: importent to complete deferral even in error cases.
+            // note: for error handling: important to complete deferral even in error cases.
             messageDeferral.Complete();
 
             // Completing the service deferral here ends the task after one request, so each
